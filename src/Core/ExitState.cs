@@ -1,0 +1,11 @@
+namespace Updater.Core
+{
+    enum ExitState
+    {
+        Inited,
+        Downloading,
+        UnZiping,
+        CopyingFiles,
+        Success
+    }
+}
