@@ -167,9 +167,9 @@ namespace Updater.Core
         private static string GetEntryPath(string targetDirectory, string entryName)
         {
             string root = Path.GetFullPath(targetDirectory);
-            if (!root.EndsWith("\\"))
+            if (!root.EndsWith(Path.DirectorySeparatorChar.ToString()))
             {
-                root += "\\";
+                root += Path.DirectorySeparatorChar;
             }
             string fullPath = Path.GetFullPath(Path.Combine(root, entryName));
             if (!fullPath.StartsWith(root, StringComparison.OrdinalIgnoreCase))
