@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -16,7 +17,7 @@ namespace Updater.Tests
     {
         private readonly HttpListener listener = new HttpListener();
 
-        public System.Collections.Generic.Dictionary<string, byte[]> Files = new System.Collections.Generic.Dictionary<string, byte[]>();
+        public readonly Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
         public string Url { get; private set; }
 
         public Feed()
