@@ -51,14 +51,14 @@ namespace Updater.Core
                 result = DownloadPackage(package.PackUrl, packFile);
                 if (!result)
                 {
-                    ExitWork("下载补丁失败");
+                    if (!CancelRequired) ExitWork("下载补丁失败");
                     return;
                 }
                 string unzipFolder = Path.Combine(Path.GetDirectoryName(packFile), Path.GetFileNameWithoutExtension(packFile));
                 result = UnZipFile(packFile, unzipFolder);
                 if (!result)
                 {
-                    ExitWork("展开补丁文本失败");
+                    if (!CancelRequired) ExitWork("展开补丁文本失败");
                     return;
                 }
                 result = CopyingFiles(unzipFolder, package.TargetAppPath);
@@ -68,6 +68,7 @@ namespace Updater.Core
                     return;
                 }
             }
+            this.ExitState = ExitState.Success;
             ExitWork("OK");
         }
 
@@ -119,6 +120,7 @@ namespace Updater.Core
                         else if (entry.Name != string.Empty)
                         {
                             string entryFile = GetEntryPath(targetDirectory, entry.Name);
+                            Directory.CreateDirectory(Path.GetDirectoryName(entryFile));
                             EventHandler<UnZipingEvengArgs> unziping = UnZiping;
                             if (unziping != null)
                             {

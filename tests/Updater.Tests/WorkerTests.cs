@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using Updater.Core;
@@ -60,13 +61,14 @@ namespace Updater.Tests
             Worker worker = NewWorker("", out info);
             string folder = Feed.TempFolder();
             string zip = Path.Combine(folder, "good.zip");
-            File.WriteAllBytes(zip, Feed.Zip("top.txt", "sub/", "sub/a.txt", "sub/deeper/", "sub/deeper/b.txt"));
+            File.WriteAllBytes(zip, Feed.Zip("top.txt", "sub/", "sub/a.txt", "sub/deeper/", "sub/deeper/b.txt", "loose/c.txt"));
             string target = Path.Combine(folder, "good");
 
             Assert.True(worker.UnZipFile(zip, target));
             Assert.Equal("content of top.txt", File.ReadAllText(Path.Combine(target, "top.txt")));
             Assert.Equal("content of sub/a.txt", File.ReadAllText(Path.Combine(target, "sub", "a.txt")));
             Assert.Equal("content of sub/deeper/b.txt", File.ReadAllText(Path.Combine(target, "sub", "deeper", "b.txt")));
+            Assert.Equal("content of loose/c.txt", File.ReadAllText(Path.Combine(target, "loose", "c.txt")));
 
             string evil = Path.Combine(folder, "evil.zip");
             File.WriteAllBytes(evil, Feed.Zip("../outside.txt"));
@@ -90,14 +92,35 @@ namespace Updater.Tests
             }
         }
 
+        [Fact]
+        public void DoUpdateReportsOnlyTheCancelWhenCancelledDuringDownloadOrUnzip()
+        {
+            using (Feed feed = new Feed())
+            {
+                feed.Files["pack.zip"] = Feed.Zip("Core.dll");
+                PackageInfo info;
+                Worker worker = NewWorker(feed.Url + "pack.zip", out info);
+                worker.CancelRequired = true;
+                Assert.Equal("用户取消", Run(worker));
+
+                worker = NewWorker(feed.Url + "pack.zip", out info);
+                worker.DownloadCompleted += (s, e) => worker.CancelRequired = true;
+                Assert.Equal("用户取消", Run(worker));
+                Assert.False(File.Exists(Path.Combine(info.TargetAppPath, "Core.dll")));
+            }
+        }
+
+        // Returns every exit reason the update reports, after its thread has ended.
         private static string Run(Worker worker)
         {
-            string reason = null;
+            List<string> reasons = new List<string>();
+            Thread thread = null;
             ManualResetEvent exited = new ManualResetEvent(false);
-            worker.Exited += (s, e) => { reason = e.ExitedReason; exited.Set(); };
+            worker.Exited += (s, e) => { reasons.Add(e.ExitedReason); thread = Thread.CurrentThread; exited.Set(); };
             worker.DoUpdate();
             Assert.True(exited.WaitOne(30000), "the worker did not exit");
-            return reason;
+            Assert.True(thread.Join(30000), "the worker did not end");
+            return string.Join("|", reasons);
         }
     }
 }
