@@ -182,6 +182,7 @@ namespace Updater
                 moveOperation.Start();
                 string stdo = moveOperation.StandardOutput.ReadToEnd();
                 string stderr = moveOperation.StandardError.ReadToEnd();
+                moveOperation.Close();
             }
 
             if (!String.IsNullOrEmpty(filename))

@@ -43,7 +43,7 @@ namespace Updater
             }
             else
             {
-                this.Text = string.Format("自动更新：" + packageInfo.AppName);
+                this.Text = string.Format("自动更新：{0}", packageInfo.AppName);
                 this.lbSubject.Text = packageInfo.Subject;
                 this.lbLatestVer.Text = packageInfo.LatestVersion.ToString();
                 this.lbLocalVer.Text = packageInfo.LocalVersion.ToString();
@@ -159,13 +159,8 @@ namespace Updater
         /// <param name="para"></param>
         private void DoEvents<T>(Action<T> action, T para)
         {
-            //新线程将action投递到UI线程的同步上下文中执行
-            new Thread(o => ((SynchronizationContext)o).Post(x => { action.Invoke(para); Thread.Sleep(0); }, null))
-            {
-                // Each call starts a thread only to Post, so updates from separate calls may reach
-                // the UI out of order.
-                Name = "UpdateForm.DoEvents"
-            }.Start(uiSynchronizationContext);
+            //将action投递到UI线程的同步上下文中执行，按调用的先后次序
+            uiSynchronizationContext.Post(x => { action.Invoke(para); Thread.Sleep(0); }, null);
         }
     }
 }
