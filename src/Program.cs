@@ -180,8 +180,8 @@ namespace Updater
                 moveOperation.StartInfo.RedirectStandardOutput = true;
                 moveOperation.StartInfo.RedirectStandardInput = true;
                 moveOperation.Start();
-                string stdo = moveOperation.StandardOutput.ReadToEnd();
-                string stderr = moveOperation.StandardError.ReadToEnd();
+                moveOperation.StandardOutput.ReadToEnd();
+                moveOperation.StandardError.ReadToEnd();
                 moveOperation.Close();
             }
 
