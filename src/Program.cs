@@ -43,7 +43,7 @@ namespace Updater
             }
         }
 
-        private const string InstallerName = "Launcher.exe";
+        private const string LauncherName = "Launcher.exe";
         private const string ClientName = "Client.exe";
 
         public static string StartupExecutablePath
@@ -167,11 +167,11 @@ namespace Updater
             }
 
             string currName = Path.GetFileName(Application.ExecutablePath);
-            if (IsInstall || currName.ToLower() != InstallerName.ToLower())
+            if (IsInstall || currName.ToLower() != LauncherName.ToLower())
             {
                 Process moveOperation = new Process();
                 moveOperation.StartInfo.FileName = "cmd.exe";
-                moveOperation.StartInfo.Arguments = string.Format(" /c move /y \"{0}\" \"{1}\" ", Application.ExecutablePath, Path.Combine(Application.StartupPath, InstallerName));
+                moveOperation.StartInfo.Arguments = string.Format(" /c move /y \"{0}\" \"{1}\" ", Application.ExecutablePath, Path.Combine(Application.StartupPath, LauncherName));
                 moveOperation.StartInfo.CreateNoWindow = true;
                 moveOperation.StartInfo.UseShellExecute = false;
                 moveOperation.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
