@@ -82,7 +82,7 @@ namespace Updater.Core
             }
         }
 
-        public bool UnZipFile(string GzipFile, string targetDirectory)
+        public bool UnZipFile(string zipFile, string targetDirectory)
         {
             this.ExitState = ExitState.UnZiping;
             int size = 2048;
@@ -90,7 +90,7 @@ namespace Updater.Core
             ZipEntry entry = null;
             try
             {
-                using (ZipInputStream zipStream = new ZipInputStream(File.OpenRead(GzipFile)))
+                using (ZipInputStream zipStream = new ZipInputStream(File.OpenRead(zipFile)))
                 {
                     if (!Directory.Exists(targetDirectory))
                     {
